@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OpponentSelect : MonoBehaviour {
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

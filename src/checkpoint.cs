@@ -1,0 +1,28 @@
+/*
+ * When a Player-tagged collider enters this trigger, shows the loading object and starts loading
+ * the named scene asynchronously.
+ */
+using UnityEngine;
+
+public class checkpoint : MonoBehaviour {
+
+    public string scene;
+    public GameObject loading;
+
+	void Start () {
+	
+	}
+
+	void FoxedUpdate(){
+		this.transform.Rotate (0, 0.5f, 0);
+	}
+
+    void OnTriggerEnter(Collider col)
+    {
+        if (col.tag == "Player")
+        {
+            loading.SetActive(true);
+            Application.LoadLevelAsync(scene);
+        }
+    }
+}
