@@ -1,6 +1,7 @@
 /*
  * When a Player-tagged collider enters this trigger, shows the loading object and starts loading
- * the named scene asynchronously.
+ * the named scene asynchronously. The checkpoint turns by 0.5 degrees about its up axis each
+ * physics step.
  */
 using UnityEngine;
 
@@ -13,7 +14,7 @@ public class checkpoint : MonoBehaviour {
 	
 	}
 
-	void FoxedUpdate(){
+	void FixedUpdate(){
 		this.transform.Rotate (0, 0.5f, 0);
 	}
 
