@@ -65,8 +65,7 @@ namespace UnityEngine
 		static void Remove(GameObject g)
 		{
 			g.transform.parent?.children.Remove(g.transform);
-			void Mark(GameObject o) { o.destroyed = true; GameObject.all.Remove(o); o.transform.children.ForEach(c => Mark(c.gameObject)); }
-			Mark(g);
+			foreach (var t in g.transform.Tree()) { t.gameObject.destroyed = true; GameObject.all.Remove(t.gameObject); }
 		}
 	}
 
@@ -75,8 +74,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, List<Object>> folders = new Dictionary<string, List<Object>>();
 		public static void Add(string folder, params Object[] assets)
 		{
-			void Keep(GameObject g) { GameObject.all.Remove(g); g.transform.children.ForEach(c => Keep(c.gameObject)); }
-			foreach (var g in assets.OfType<GameObject>()) Keep(g);
+			foreach (var t in assets.OfType<GameObject>().SelectMany(g => g.transform.Tree())) GameObject.all.Remove(t.gameObject);
 			(folders.TryGetValue(folder, out var list) ? list : folders[folder] = new List<Object>()).AddRange(assets);
 		}
 		public static T[] LoadAll<T>(string folder) => folders.TryGetValue(folder, out var list) ? list.OfType<T>().ToArray() : new T[0];

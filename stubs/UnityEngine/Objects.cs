@@ -19,13 +19,11 @@ namespace UnityEngine
 		public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
 		{
 			var map = new Dictionary<object, object>();
-			void Collect(GameObject g)
+			foreach (var g in original.transform.Tree().Select(t => t.gameObject))
 			{
 				map[g] = g.MemberwiseClone();
 				foreach (var c in g.components) map[c] = c.MemberwiseClone();
-				foreach (var child in g.transform.children) Collect(child.gameObject);
 			}
-			Collect(original);
 			foreach (var copy in map.Values)
 			{
 				for (var type = copy.GetType(); type != null; type = type.BaseType)
@@ -146,6 +144,7 @@ namespace UnityEngine
 		public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 		public void LookAt(Transform target) => rotation = Quaternion.LookRotation(target.position - position);
 		public Vector3 InverseTransformDirection(Vector3 v) => rotation.inverse * v;
+		internal IEnumerable<Transform> Tree() => new[] { this }.Concat(children.SelectMany(c => c.Tree()));
 		public Transform Find(string path) =>
 			path.Split('/').Aggregate(this, (t, part) => t?.children.FirstOrDefault(c => c.gameObject.name == part));
 	}

@@ -77,7 +77,6 @@ namespace UnityEngine
 	{
 		static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
 		static BoxCollider[] Boxes() => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).ToArray();
-		static IEnumerable<Transform> Tree(Transform t) => new[] { t }.Concat(t.children.SelectMany(Tree));
 
 		public static bool Linecast(Vector3 start, Vector3 end) => Hit(start, end) != null;
 
@@ -108,7 +107,7 @@ namespace UnityEngine
 			foreach (var body in GameObject.all.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody>()).Where(b => b != null).ToArray())
 			{
 				var t = body.transform;
-				var wheels = Tree(t).Where(c => c.gameObject.activeInHierarchy).Select(c => c.GetComponent<WheelCollider>()).Where(w => w != null).ToArray();
+				var wheels = t.Tree().Where(c => c.gameObject.activeInHierarchy).Select(c => c.GetComponent<WheelCollider>()).Where(w => w != null).ToArray();
 				Vector3 f = t.forward, r = t.rotation * Vector3.right, v = body.velocity;
 				float along = Vector3.Dot(v, f), side = Vector3.Dot(v, r), push = 0, brake = 0, grip = 0, steer = 0, near = 0, far = 0;
 				var rest = v - f * along - r * side;
