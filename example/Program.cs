@@ -12,8 +12,7 @@ using UnityEngine.UI;
 
 CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 Scenes.Register();
-Application.LoadLevelAsync("Garage");
-Application.Frame();
+Run(new[] { "load", "Garage" });
 var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 for (string line; (line = input.ReadLine()) != null;)
 {

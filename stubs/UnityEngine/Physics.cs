@@ -84,7 +84,8 @@ namespace UnityEngine
 		internal static Collider Hit(Vector3 start, Vector3 end, WheelCollider wheel = null)
 		{
 			float[] a = { start.x, start.y, start.z }, d = { end.x - start.x, end.y - start.y, end.z - start.z };
-			foreach (var box in Boxes().Where(b => wheel == null || !b.isTrigger && b.attachedRigidbody != wheel.attachedRigidbody))
+			var own = wheel?.attachedRigidbody;
+			foreach (var box in Boxes().Where(b => wheel == null || !b.isTrigger && b.attachedRigidbody != own))
 			{
 				Vector3 min = box.min, max = box.max;
 				float[] lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
@@ -133,12 +134,13 @@ namespace UnityEngine
 			}
 
 			var boxes = Boxes();
+			var bodies = boxes.Select(b => b.attachedRigidbody).ToArray();
 			var now = new HashSet<(BoxCollider, BoxCollider)>();
 			for (int i = 0; i < boxes.Length; i++)
 				for (int j = i + 1; j < boxes.Length; j++)
 				{
 					BoxCollider a = boxes[i], b = boxes[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = bodies[i], rb = bodies[j];
 					var lo = N.Vector3.Max(a.min.V, b.min.V);
 					var hi = N.Vector3.Min(a.max.V, b.max.V);
 					if (ra == rb || lo.X >= hi.X || lo.Y >= hi.Y || lo.Z >= hi.Z || !now.Add((a, b)) || touching.Contains((a, b))) continue;
