@@ -632,10 +632,6 @@ public class Car : MonoBehaviour {
 					
 				}
 
-
-				RL.brakeTorque = 0;
-				RR.brakeTorque = 0;
-				
 			}
 			
 		} else {

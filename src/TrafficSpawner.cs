@@ -54,7 +54,7 @@ public class TrafficSpawner : MonoBehaviour {
                     if (Vector3.Distance(this.transform.position, player.transform.position) < 1050 && Vector3.Distance(this.transform.position, player.transform.position) > 800  )
                     {
                         this.cars = Resources.LoadAll<GameObject>("Traffic");
-                        this.car = Instantiate(this.cars[Random.Range(0, this.cars.Length)], this.transform.position, Quaternion.Euler(0, this.transform.rotation.z + 180+y_offset, 0)) as GameObject;
+                        this.car = Instantiate(this.cars[Random.Range(0, this.cars.Length)], this.transform.position, Quaternion.Euler(0, this.transform.rotation.eulerAngles.y + 180+y_offset, 0)) as GameObject;
                         this.car.GetComponent<trafficCar>().Way = this.transform.parent;
                         this.car.GetComponent<trafficCar>().c = target;
                         this.car.GetComponent<trafficCar>().step = step;

@@ -32,7 +32,7 @@ public class CityTests
 		Input.SetKey(KeyCode.UpArrow, false);
 		Input.SetKey(KeyCode.DownArrow, true);
 		Wait(0.1f);
-		Assert.True(car.BrakeLight.activeSelf && car.FL.brakeTorque > 0);
+		Assert.True(car.BrakeLight.activeSelf && car.FL.brakeTorque > 0 && car.RL.brakeTorque > 0);
 		Wait(2);
 		Assert.True(car.R && car.localVel.z < 0 && !car.BrakeLight.activeSelf);
 	}
@@ -140,7 +140,7 @@ public class CityTests
 		Slide(0, 100);
 		Input.SetKey(KeyCode.UpArrow, true);
 		Wait(0.5f);
-		Assert.True(dash.rpm > 0.9f && dash.rpm_led.activeSelf);
+		Assert.True(dash.rpm > 0.9f && dash.rpm_led.activeSelf && Player.RL.brakeTorque > 0);
 		Assert.Equal((360 + 126 - dash.rpm * 252) % 360, dash.rpm_pointer.localEulerAngles.z, 1);
 	}
 
